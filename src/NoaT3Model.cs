@@ -1,0 +1,6 @@
+namespace Ixtelin.Synapse3.NoaT3Model
+{
+    public class NoaT3Model
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Input;
+
+namespace Ixtelin.Synapse3.ViewModelCommon
+{
+    /// <summary>
+    /// A command that is always executable and hands its parameter to the action.
+    /// </summary>
+    public class RelayCommand : ICommand
+    {
+        private readonly Action<object> execute;
+
+        public RelayCommand(Action<object> execute)
+        {
+            this.execute = execute;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { }
+            remove { }
+        }
+
+        public bool CanExecute(object parameter)
+        {
+            return true;
+        }
+
+        public void Execute(object parameter)
+        {
+            execute(parameter);
+        }
+    }
+}
