@@ -442,6 +442,8 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             soundNormalizationDataContext = null;
             _playbackAudioDeviceClient?.Dispose();
             _playbackAudioDeviceClient = null;
+            // Its assembler holds the disposed client, so the next audio-tab visit builds a new one.
+            SwitchPCSourceDataContext = null;
             SwitchSoundInputToBluetoothDataContext?.Unload();
             SwitchSoundInputToBluetoothDataContext = null;
 
@@ -575,7 +577,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 // Captured before the service call so the later removal targets this profile even
                 // if the selection changes meanwhile.
                 var profileToBeDeleted = SelectedProfile;
-                var isDeleteSuccess = profileControllerClient.Delete(profileToBeDeleted.DeviceProfile);
+                var isDeleteSuccess = profileToBeDeleted != null && profileControllerClient.Delete(profileToBeDeleted.DeviceProfile);
                 if (!isDeleteSuccess)
                 {
                     SetBusyAnimationVisibility(false);
@@ -609,7 +611,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             Task.Run((() =>
             {
                 SetBusyAnimationVisibility(true);
-                var deviceProfile = SelectedProfile.DeviceProfile;
+                var deviceProfile = SelectedProfile?.DeviceProfile;
 
                 if (deviceProfile == null)
                 {
@@ -638,8 +640,9 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 var newName = (obj as string).Trim();
 
                 // The rename is dropped when the name is empty, the edit was cancelled with
-                // Escape, or another profile already has exactly this name (case-sensitive).
-                if (string.IsNullOrEmpty(newName) || IsEscapeKey
+                // Escape, no profile is selected, or another profile already has exactly this
+                // name (case-sensitive).
+                if (string.IsNullOrEmpty(newName) || IsEscapeKey || SelectedProfile == null
                     || GetProfileList.FirstOrDefault(p => p.DeviceProfile.Name.Equals(newName)) != null)
                 {
                     // The Escape flag is reset so the next edit is not cancelled too.
@@ -649,14 +652,18 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 }
 
                 var profileToBeRenamed = SelectedProfile;
+                var oldName = profileToBeRenamed.DeviceProfile.Name;
+                var oldNameLocal = profileToBeRenamed.ProfileNameLocal;
                 // Both the device name and the local display name are set before the service call,
-                // as sorting uses the local name.
+                // as sorting uses the local name; a failed rename puts the old names back.
                 profileToBeRenamed.DeviceProfile.Name = newName;
                 profileToBeRenamed.ProfileNameLocal = newName;
                 var isRenameSuccess = profileControllerClient.Rename(profileToBeRenamed.DeviceProfile);
 
                 if (!isRenameSuccess)
                 {
+                    profileToBeRenamed.DeviceProfile.Name = oldName;
+                    profileToBeRenamed.ProfileNameLocal = oldNameLocal;
                     SetBusyAnimationVisibility(false);
                     return;
                 }
