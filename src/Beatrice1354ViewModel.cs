@@ -92,7 +92,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             set
             {
                 soundNormalizationDataContext = value;
-                base.OnPropertyChanged<VolumeControlVM>("SoundNormalizationDataContext");
+                base.OnPropertyChanged<SoundNormalizationControlVM>("SoundNormalizationDataContext");
             }
         }
 
@@ -105,7 +105,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             set
             {
                 switchPCSourceDataContext = value;
-                base.OnPropertyChanged<EqualizerDynamicControlVM>("SwitchPCSourceDataContext");
+                base.OnPropertyChanged<SwitchPCSourceVM>("SwitchPCSourceDataContext");
             }
         }
 
