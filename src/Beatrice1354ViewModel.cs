@@ -335,10 +335,10 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
 
         public string GetNoaT3ImageURL()
         {
-            DeviceInfo model = ApplicationSetting._instance.CurrentDevice;
+            DeviceInfo deviceInfo = ApplicationSetting._instance.CurrentDevice;
             // The edition id picks both the resource assembly and the image file, e.g. Edition_ID
             // 2 gives the assembly Ixtelin.Synapse3_1354_2.Resources and the image 1354_2_0.png.
-            return string.Format("pack://application:,,,/Ixtelin.Synapse3_1354_{0}.Resources;component/Images/1354_{1}_0.png", model.Edition_ID, model.Edition_ID);
+            return string.Format("pack://application:,,,/Ixtelin.Synapse3_1354_{0}.Resources;component/Images/1354_{1}_0.png", deviceInfo.Edition_ID, deviceInfo.Edition_ID);
         }
 
         private void DeviceEventsClient_OnAudioEndpointsChanged(Contract.Common.Device obj)
@@ -460,7 +460,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             var applicationSetting = ApplicationSetting.GetApplicationSettingInstance();
             var deviceInfo = applicationSetting.CurrentDevice;
             var profileList = profileControllerClient.GetProfilesByDeviceHandle(deviceInfo.Handle);
-            var selectedProfileGetter = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
+            var activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
             // Send blocks until the action has run, so SelectedProfile below already holds the
             // loaded selection.
             PutOnUiThread(() =>
@@ -472,7 +472,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 }
                 GetProfileList = GetProfileList.Sort();
                 // Falls back to null when no loaded profile matches the active profile id.
-                SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == selectedProfileGetter.ProfileId);
+                SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == activeProfile.ProfileId);
                 SetBusyAnimationVisibility(false);
             });
             if (SelectedProfile != null)
@@ -485,7 +485,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 SetBusyAnimationVisibility(true);
                 var deviceInfo = ApplicationSetting.GetApplicationSettingInstance().CurrentDevice;
                 var profileList = profileControllerClient.GetProfilesByDeviceHandle(deviceInfo.Handle);
-                var selectedProfileGetter = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
+                var activeProfile = profileControllerClient.GetActiveProfileByDeviceHandle(deviceInfo.Handle);
                 PutOnUiThread(() =>
                 {
                     // Only profiles not already listed are added, by the equality of the service's
@@ -496,7 +496,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                         GetProfileList.Add(beatriceProfile);
                     }
                     GetProfileList = GetProfileList.Sort();
-                    SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == selectedProfileGetter.ProfileId);
+                    SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == activeProfile.ProfileId);
                 });
                 if (SelectedProfile != null)
                     ApplicationSetting._instance.ActiveProfile = SelectedProfile.DeviceProfile;
@@ -694,7 +694,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             _busyCheckBox = busyCheckbox;
         }
 
-        private void SetBusyAnimationVisibility(bool showBusyAnmination)
+        private void SetBusyAnimationVisibility(bool showBusyAnimation)
         {
             // Without a UI context or a registered checkbox the indicator is not shown.
             if (_uiContext != null && _busyCheckBox != null)
@@ -705,7 +705,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 {
                     // Hidden keeps the checkbox's layout space, so the page does not shift when it
                     // toggles.
-                    _busyCheckBox.Visibility = showBusyAnmination ? Visibility.Visible : Visibility.Hidden;
+                    _busyCheckBox.Visibility = showBusyAnimation ? Visibility.Visible : Visibility.Hidden;
                 }), null);
             }
         }
