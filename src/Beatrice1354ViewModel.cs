@@ -541,7 +541,7 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
         {
             // Service calls run off the UI thread; list changes are marshalled back through
             // PutOnUiThread.
-            Task.Run((() =>
+            Task.Run(() =>
             {
                 SetBusyAnimationVisibility(true);
                 var deviceInfo = UtilityFunctions.ConvertDevice(ApplicationSetting.GetApplicationSettingInstance().CurrentDevice);
@@ -566,12 +566,12 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 // Assigned after the list update, which applies the new profile to the device
                 // through SelectedProfileChanged.
                 SelectedProfile = beatriceProfile;
-            }));
+            });
         }
 
         private void DeleteProfile(object obj)
         {
-            Task.Run((() =>
+            Task.Run(() =>
             {
                 SetBusyAnimationVisibility(true);
                 // Captured before the service call so the later removal targets this profile even
@@ -603,12 +603,12 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                     GetProfileList = GetProfileList.Sort();
                 });
 
-            }));
+            });
         }
 
         private void DuplicateProfile(object obj)
         {
-            Task.Run((() =>
+            Task.Run(() =>
             {
                 SetBusyAnimationVisibility(true);
                 var deviceProfile = SelectedProfile?.DeviceProfile;
@@ -628,12 +628,12 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                     GetProfileList = GetProfileList.Sort();
                 });
                 SelectedProfile = beatriceProfile;
-            }));
+            });
         }
 
         private void RenameProfile(object obj)
         {
-            Task.Run((() =>
+            Task.Run(() =>
             {
                 SetBusyAnimationVisibility(true);
                 // Surrounding whitespace is ignored, so "  Game " and "Game" are the same name.
@@ -675,19 +675,19 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                     SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == profileToBeRenamed.DeviceProfile.ProfileId);
                 });
                 IsEscapeKey = false;
-            }));
+            });
         }
 
         private void DeviceEventsClient_OnProfileChanged(Contract.Common.Device device, Guid guid)
         {
             // The event may arrive on another thread; the selection is changed on the UI
             // dispatcher.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 // An id not in the list sets the selection to null, which SelectedProfileChanged
                 // treats as nothing to apply.
                 SelectedProfile = GetProfileList.FirstOrDefault(t => t.DeviceProfile.ProfileId == guid);
-            }));
+            });
         }
         public void SetBusyCheckBox(CheckBox busyCheckbox)
         {
@@ -701,12 +701,12 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
             {
                 // Send waits until the UI thread has changed the visibility before the background
                 // work continues.
-                _uiContext.Send((t =>
+                _uiContext.Send(t =>
                 {
                     // Hidden keeps the checkbox's layout space, so the page does not shift when it
                     // toggles.
                     _busyCheckBox.Visibility = showBusyAnimation ? Visibility.Visible : Visibility.Hidden;
-                }), null);
+                }, null);
             }
         }
 
@@ -718,10 +718,10 @@ namespace Ixtelin.Synapse3.NoaT3ViewModel
                 action();
                 return;
             }
-            _uiContext.Send((t =>
+            _uiContext.Send(t =>
             {
                 action();
-            }), null);
+            }, null);
         }
     }
 
